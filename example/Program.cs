@@ -36,7 +36,7 @@ public static class Host
         }
     }
 
-    /// <summary>w a s d hold an axis for the next frame; 1 to 9 click that button when it is interactable.</summary>
+    /// <summary>w a s d hold an axis for the next frame; 1 to 9 click that button.</summary>
     public static void Press(char key)
     {
         if ("wasd".Contains(key))
@@ -55,10 +55,7 @@ public static class Host
     public static Button[] Buttons() =>
         Object.FindObjectsByType(typeof(Button), FindObjectsSortMode.None).Cast<Button>().ToArray();
 
-    /// <summary>
-    /// The Tilemap, top row first: a tile's first letter, blank where there is none, under the
-    /// first letter of a sprite that stands on the cell; then the buttons with their numbers.
-    /// </summary>
+    /// <summary>The Tilemap, top row first, with the sprites on it, then the buttons.</summary>
     public static string View()
     {
         var map = (Tilemap)Object.FindFirstObjectByType(typeof(Tilemap));

@@ -12,7 +12,6 @@ public static class Scenes
 {
     public static readonly Vector2Int BoardSize = new(10, 8);
 
-    /// <summary>The size of the Tilemap of the scene that was built last.</summary>
     public static Vector2Int ViewSize { get; private set; }
 
     public static readonly CutsceneFrameData[] Enter =

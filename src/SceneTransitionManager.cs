@@ -20,6 +20,8 @@ public class SceneTransitionManager : MonoBehaviour
         {
             _fade.color = new Color(0, 0, 0, t / seconds);
             await UniTask.Yield();
+            // A fade whose scene has been unloaded stops, as Unity's destroyed image would stop it.
+            if (!this) return;
         }
         _fade.color = new Color(0, 0, 0, 1);
 

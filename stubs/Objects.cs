@@ -32,10 +32,7 @@ public class Object
 
     public static Object FindFirstObjectByType(Type type) => FindObjectsByType(type, FindObjectsSortMode.None).FirstOrDefault();
 
-    /// <summary>
-    /// Clones the object with its components and children; a reference that points inside
-    /// the original points at the same part of the clone.
-    /// </summary>
+    /// <summary>A reference into the original points at the same part of the clone.</summary>
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
     {
         var clones = new Dictionary<Object, Object>();

@@ -16,10 +16,7 @@ public static class PlayerLoop
     private static readonly LoopContext _context = new();
     private static HashSet<(Collider2D, Collider2D)> _overlaps = new();
 
-    /// <summary>
-    /// One frame: what waits for it resumes, then Awake, Start and Update, trigger contacts,
-    /// the destroys that are due and a pending scene load.
-    /// </summary>
+    /// <summary>One frame, in the order of Unity's.</summary>
     public static void Step(float deltaTime)
     {
         SynchronizationContext.SetSynchronizationContext(_context);
@@ -59,7 +56,7 @@ public static class PlayerLoop
     internal static List<T> Active<T>() =>
         objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
 
-    /// <summary>Awake for every active behaviour that is not yet awake, including those that an Awake creates.</summary>
+    /// <summary>Awake for each active behaviour not yet awake, also those that an Awake creates.</summary>
     internal static void Wake()
     {
         List<MonoBehaviour> waking;

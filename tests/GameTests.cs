@@ -106,6 +106,7 @@ public class GameTests
         var level = Find<LevelManager>();
         for (int i = 0; i < 8 && !Said("FallingDeath"); i++) Key("ws"[i % 2], 2.5f);
         Assert.True(Said("♪ FallingDeath"));
+        Assert.Equal(6, level.turnIndex);
         Assert.Null(Find<PlayerBehaviour>());
         Assert.Empty(Pieces());
         Run(2);
