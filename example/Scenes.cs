@@ -74,7 +74,7 @@ public static class Scenes
         var piece = new GameObject($"{type}");
         piece.transform.parent = prefabs.transform;
         piece.AddComponent<Collider2D>().size = new Vector2(.5f, .5f);
-        var icon = new Sprite { name = $"{(black ? "pnbrq" : "PNBRQ")[i]} {type}" };
+        var icon = new Sprite { name = $"{(black ? "pnbrq" : "PNBRQ")[i]} {(black ? "black" : "white")} {type}" };
         Add<PieceBase>(piece, "_SR", Child<SpriteRenderer>(piece, "Sprite"),
             "_data", new PieceData { Icon = icon, Size = new Vector2(1, 1.5f), type = type, Side = black });
         return piece;

@@ -16,7 +16,7 @@ public static class PlayerLoop
     private static readonly LoopContext _context = new();
     private static HashSet<(Collider2D, Collider2D)> _overlaps = new();
 
-    /// <summary>One frame, in the order of Unity's.</summary>
+    /// <summary>One frame: resumes, Awake, Start, Update, triggers, destroys, then a scene load.</summary>
     public static void Step(float deltaTime)
     {
         SynchronizationContext.SetSynchronizationContext(_context);
