@@ -10,8 +10,8 @@ using static Play;
 // The hero starts on (0,4) of a 10x8 board; Lay leaves only the pieces whose moves a test needs.
 public class GameTests
 {
-    static bool Playing(string clip) =>
-        Object.FindObjectsByType(typeof(AudioSource), FindObjectsSortMode.None).Any(x => ((AudioSource)x).gameObject.name == clip);
+    static AudioSource Playing(string clip) => (AudioSource)Object.FindObjectsByType(typeof(AudioSource), FindObjectsSortMode.None)
+        .FirstOrDefault(x => ((AudioSource)x).gameObject.name == clip);
 
     [Fact]
     public void PlayShowsTheEnterCutsceneThenLoadsTheLevel()
@@ -61,11 +61,12 @@ public class GameTests
             Assert.True(map[x, 1].type == Pawn && map[x, 6].type == Pawn && map[x, 0].type > Pawn && map[x, 7].type > Pawn);
             Assert.True(!map[x, 0].side && !map[x, 1].side && map[x, 6].side && map[x, 7].side);
         }
+        Assert.Equal(new Vector3(0, 4, 0), Find<PlayerBehaviour>().transform.position);
 
+        // Start turns may already bring a piece onto the hero, so the hero is not looked at here.
         Load("Level");
         Assert.Equal(2, Find<LevelManager>().turnIndex);
         Assert.True(Said("♪ HeroComeOn"));
-        Assert.Equal(new Vector3(0, 4, 0), Find<PlayerBehaviour>().transform.position);
         Assert.NotNull(Find<Tilemap>().GetTile(new Vector3Int(9, 7, 0)));
     }
 
@@ -129,9 +130,10 @@ public class GameTests
         Key('d', 5);
         Assert.True(Said("♪ HeroDeath"));
         Assert.NotSame(level, Find<LevelManager>());
-        Assert.True(Playing("HeroDeath"));
+        var sound = Playing("HeroDeath");
+        Assert.NotNull(sound);
         Run(1);
-        Assert.False(Playing("HeroDeath"));
+        Assert.True(sound == null);
     }
 
     [Fact]
@@ -169,7 +171,7 @@ public class GameTests
     [Fact]
     public void TheLevelsMenuButtonGoesBackToTheMenu()
     {
-        Load("Level");
+        Load("Level", startTurns: 0);
         Key('1', 3.5f);
         Assert.NotNull(Find<MenuManager>());
     }
@@ -177,7 +179,7 @@ public class GameTests
     [Fact]
     public void LightWandersAndTheCameraShakesWithoutJumps()
     {
-        Load("Level");
+        Load("Level", startTurns: 0);
         var light = Find<Light2D>();
         var camera = Find<CameraController>();
         var start = new Vector3(5, 4, -10);
@@ -228,7 +230,7 @@ public class GameTests
         Run(3.5f);
         Assert.True(Said("Error: SoundsManager: No sound Nothing"));
         Assert.True(Said("Error: CutsceneSystem: No cutscene End"));
-        Assert.False(Playing("Nothing"));
+        Assert.Null(Playing("Nothing"));
         Assert.NotNull(Find<MenuManager>());
     }
 }
