@@ -55,7 +55,7 @@ public class GameObject : Object
     internal bool keep;
     private bool _active = true;
 
-    public GameObject(string name = "GameObject")
+    public GameObject(string name)
     {
         this.name = name;
         transform = AddComponent<Transform>();

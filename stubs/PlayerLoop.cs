@@ -86,7 +86,7 @@ public static class PlayerLoop
     /// <summary>Async code resumes on the loop's thread, in the next frame.</summary>
     private sealed class LoopContext : SynchronizationContext
     {
-        public override void Post(SendOrPostCallback d, object state) => _waiting.Enqueue(() => d(state));
+        public override void Post(SendOrPostCallback d, object state) => NextFrame(() => d(state));
     }
 }
 
