@@ -94,11 +94,12 @@ public class PlayerBehaviour : MonoBehaviour
         _isMoving = true;
         SoundsManager.Instance.Play($"HeroMoves{Mathf.Clamp(Mathf.FloorToInt(_panic),0,5)}");
         _mainAnimator.SetBool("move", true);
-        await transform.MoveToAsync(transform.position, to, 1, gameObject.GetCancellationTokenOnDestroy());
+        var destroyToken = gameObject.GetCancellationTokenOnDestroy();
+        await transform.MoveToAsync(transform.position, to, 1, destroyToken);
         _mainAnimator.SetBool("move", false);
         // Enemy pieces reply only after the hero's step animation has finished.
         await _levelManager.NextTurnAsync(1);
-        await UniTask.Delay(1000);
+        await UniTask.Delay(1000, cancellationToken: destroyToken);
         if (_mapManager.IsFinish(transform.position))
         {
             // _isMoving stays true, so input stays locked while the ending plays.

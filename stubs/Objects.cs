@@ -104,7 +104,7 @@ public class GameObject : Object
 public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
-    public Transform transform => gameObject.transform;
+    public Transform transform => this ? gameObject.transform : throw new ObjectDisposedException(name);
     public T GetComponent<T>() => gameObject.GetComponent<T>();
 
     internal Component CloneFor(GameObject owner, Dictionary<Object, Object> clones)
@@ -165,7 +165,6 @@ public class AudioSource : Component
     public void PlayOneShot(AudioClip clip, float volumeScale) => Console.WriteLine("♪ " + clip.name);
 }
 
-/// <summary>Animation is the renderer's work, which is not rebuilt.</summary>
 public class Animator : Component
 {
     public void SetInteger(string name, int value) { }

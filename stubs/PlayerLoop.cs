@@ -83,7 +83,6 @@ public static class PlayerLoop
         _overlaps = overlaps;
     }
 
-    /// <summary>Async code resumes on the loop's thread, in the next frame.</summary>
     private sealed class LoopContext : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object state) => NextFrame(() => d(state));
@@ -96,7 +95,6 @@ public static class Time
     public static float deltaTime { get; internal set; }
 }
 
-/// <summary>The host sets the axes for a frame.</summary>
 public static class Input
 {
     public static readonly Dictionary<string, float> axes = new();

@@ -24,11 +24,14 @@ public readonly struct UniTask
         return new UniTask(next.Task);
     }
 
-    public static async UniTask Delay(int millisecondsDelay)
+    public static async UniTask Delay(int millisecondsDelay, CancellationToken cancellationToken = default)
     {
         var end = Time.time + millisecondsDelay / 1000f;
         while (Time.time < end)
+        {
             await Yield();
+            cancellationToken.ThrowIfCancellationRequested();
+        }
     }
 }
 
@@ -41,7 +44,13 @@ public struct UniTaskMethodBuilder
     public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => _builder.Start(ref stateMachine);
     public void SetStateMachine(IAsyncStateMachine stateMachine) => _builder.SetStateMachine(stateMachine);
     public void SetResult() => _builder.SetResult();
-    public void SetException(Exception exception) => _builder.SetException(exception);
+
+    /// <summary>A fault other than a cancel is logged, as UniTask logs one that nothing awaits.</summary>
+    public void SetException(Exception exception)
+    {
+        if (exception is not OperationCanceledException) Debug.LogError(exception.Message);
+        _builder.SetException(exception);
+    }
 
     public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
         where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine =>
@@ -54,6 +63,5 @@ public struct UniTaskMethodBuilder
 
 public static class UniTaskCancellationExtensions
 {
-    /// <summary>Cancelled when the object is destroyed.</summary>
     public static CancellationToken GetCancellationTokenOnDestroy(this GameObject gameObject) => gameObject.onDestroy.Token;
 }

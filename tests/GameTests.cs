@@ -121,6 +121,7 @@ public class GameTests
         Lay((true, Pawn, 1, 4));
         Key('d', 1);
         Assert.True(Said("♪ HeroDeath"));
+        Assert.False(Said("disposed"));
         Assert.Null(Find<PlayerBehaviour>());
 
         // Here the pawn steps onto the cell that the hero has just reached.
@@ -129,6 +130,7 @@ public class GameTests
         var level = Find<LevelManager>();
         Key('d', 5);
         Assert.True(Said("♪ HeroDeath"));
+        Assert.False(Said("disposed"));
         Assert.NotSame(level, Find<LevelManager>());
         var sound = Playing("HeroDeath");
         Assert.NotNull(sound);

@@ -19,7 +19,7 @@ namespace UnityAdditional
 
         /// <summary>
         /// Moves a step each frame over seconds of game time and ends exactly on to. A cancelled
-        /// token, such as that of a destroyed object, stops it where it is.
+        /// token, such as that of a destroyed object, stops it there and ends its caller.
         /// </summary>
         public static async UniTask MoveToAsync(this Transform transform, Vector3 from, Vector3 to, float seconds, CancellationToken token)
         {
@@ -28,7 +28,7 @@ namespace UnityAdditional
             {
                 transform.position = Vector3.Lerp(from, to, (Time.time - start) / seconds);
                 await UniTask.Yield();
-                if (token.IsCancellationRequested) return;
+                token.ThrowIfCancellationRequested();
             }
             transform.position = to;
         }
