@@ -153,7 +153,7 @@ public class MapManager : MonoBehaviour
 
     private PieceBase[] getPieces()
     {
-        return (from Transform cell in _pieces.getChilds() select cell.GetComponent<PieceBase>()).ToArray();
+        return (from cell in _pieces.getChilds() select cell.GetComponent<PieceBase>()).ToArray();
     }
 
     public ChessCalculations.ChessBoard getBoard()
@@ -167,7 +167,7 @@ public class MapManager : MonoBehaviour
             // Pieces outside the board are left off the AI board.
             if (res.isInside(pos))
                 res.map[pos.x, pos.y] = new ChessCalculations.ChessCell(
-                    (Vector2Int)_board.WorldToCell(piece.transform.position),
+                    pos,
                     piece.data.type,
                     piece.data.Side);
         }
@@ -186,8 +186,7 @@ public class MapManager : MonoBehaviour
         
         fallenPieces.RemoveAll(x => x == null);
 
-        // Iterates over a copy because Death destroys the objects.
-        foreach (var piece in fallenPieces.ToArray())
+        foreach (var piece in fallenPieces)
             piece.Death();
     }
     

@@ -33,7 +33,7 @@ public class PieceBase : MonoBehaviour
         await transform.MoveToAsync(transform.position, to, 1, gameObject.GetCancellationTokenOnDestroy());
     }
 
-    public async void Death()
+    public void Death()
     {
         SoundsManager.Instance.Play("EnemyDeath");
         Destroy(gameObject);

@@ -123,7 +123,7 @@ namespace ChessCalculations
             for (int t = 0; t < 4; t++) 
             {
                 int steps = vals[t];
-                Vector2Int cell = pos + (deltaBishop[t]);
+                Vector2Int cell = pos + deltaBishop[t];
                 for (int i = 1; i <= steps; i++ ) 
                 {
                     // A ray stops at the first occupied square. An enemy there is included; an own
@@ -157,7 +157,7 @@ namespace ChessCalculations
             for (int t = 0; t < 4; t++)
             {
                 int steps = vals[t];
-                Vector2Int cell = pos + (deltaRook[t]);
+                Vector2Int cell = pos + deltaRook[t];
                 for (int i = 1; i <= steps; i++ ) 
                 {
                     bool across = board.isEnemy(cell,side);
