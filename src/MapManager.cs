@@ -52,7 +52,7 @@ public class MapManager : MonoBehaviour
         return _board.CellToWorld(_board.WorldToCell(curPos) + (Vector3Int)shift);
     }
 
-    private PieceBase FindAnPieceAtCell(Vector2Int cell)
+    private PieceBase FindPieceAtCell(Vector2Int cell)
     {
         var res = _pieces.getChilds().Select(x => 
         {
@@ -90,14 +90,14 @@ public class MapManager : MonoBehaviour
 
     public void MoveSync(ChessCalculations.Move move)
     {
-        var pieceForMove = FindAnPieceAtCell(move.from);
+        var pieceForMove = FindPieceAtCell(move.from);
         if(!pieceForMove) return;
         pieceForMove.transform.position = PrepareMove(move.to);
     }
     
     public async UniTask MoveAsync(ChessCalculations.Move move)
     {
-        var pieceForMove = FindAnPieceAtCell(move.from);
+        var pieceForMove = FindPieceAtCell(move.from);
         if(!pieceForMove) return;
         
         await pieceForMove.Move(PrepareMove(move.to));
@@ -153,7 +153,7 @@ public class MapManager : MonoBehaviour
 
     private PieceBase[] getPieces()
     {
-        return (from cell in _pieces.getChilds() select cell.GetComponent<PieceBase>()).ToArray();
+        return (from child in _pieces.getChilds() select child.GetComponent<PieceBase>()).ToArray();
     }
 
     public ChessCalculations.ChessBoard getBoard()
@@ -212,8 +212,8 @@ public class MapManager : MonoBehaviour
             var pos = _board.CellToWorld(new Vector3Int(x, yOfLine, 0));
             // None picks a random prefab from index 1 to 4; other types map to prefab index type -
             // 1, so the arrays must follow enum order.
-            var piece = (byte)type == 0? Random.Range(1,5) : (byte)type - 1;
-            var obj = (side ? _blackPieces : _whitePieces)[piece];
+            var index = (byte)type == 0? Random.Range(1,5) : (byte)type - 1;
+            var obj = (side ? _blackPieces : _whitePieces)[index];
             Instantiate(obj, pos, Quaternion.identity, _pieces);
         }
     }

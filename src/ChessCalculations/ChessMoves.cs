@@ -128,10 +128,10 @@ namespace ChessCalculations
                 {
                     // A ray stops at the first occupied square. An enemy there is included; an own
                     // piece is not.
-                    bool across = board.isEnemy(cell, side);
-                    if (!across && !board.isEmpty(cell)) break;
+                    bool capture = board.isEnemy(cell, side);
+                    if (!capture && !board.isEmpty(cell)) break;
                     moves.Add(cell);
-                    if (across) break;
+                    if (capture) break;
                     cell += deltaBishop[t];
                 }
             }
@@ -160,10 +160,10 @@ namespace ChessCalculations
                 Vector2Int cell = pos + deltaRook[t];
                 for (int i = 1; i <= steps; i++ ) 
                 {
-                    bool across = board.isEnemy(cell,side);
-                    if (!across && !board.isEmpty(cell)) break;
+                    bool capture = board.isEnemy(cell,side);
+                    if (!capture && !board.isEmpty(cell)) break;
                     moves.Add(cell);
-                    if (across) break;
+                    if (capture) break;
                     cell += deltaRook[t];
                 }
             }
