@@ -212,7 +212,7 @@ public class MapManager : MonoBehaviour
             var pos = _board.CellToWorld(new Vector3Int(x, yOfLine, 0));
             // None picks a random prefab from index 1 to 4; other types map to prefab index type -
             // 1, so the arrays must follow enum order.
-            var index = (byte)type == 0? Random.Range(1,5) : (byte)type - 1;
+            var index = type == ChessCalculations.ChessTypes.None ? Random.Range(1,5) : (byte)type - 1;
             var obj = (side ? _blackPieces : _whitePieces)[index];
             Instantiate(obj, pos, Quaternion.identity, _pieces);
         }
