@@ -109,7 +109,7 @@ namespace ChessCalculations
             
             List<Vector2Int> moves = new List<Vector2Int>();
             // rw and rh are the free squares to the right and top edges. For example, at (2,5) on
-            // 8x8: rw=5, rh=2, so all four diagonal limits are 2.
+            // 8x8: rw=5, rh=2, so the diagonal limits are 2, 2, 2 and 5.
             int rw = width - pos.x - 1;
             int rh = height - pos.y - 1;
             int[] vals = new int[]{
