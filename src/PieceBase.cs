@@ -36,6 +36,8 @@ public class PieceBase : MonoBehaviour
     public void Death()
     {
         SoundsManager.Instance.Play("EnemyDeath");
+        // Off the board now, as Destroy waits for the frame's end.
+        transform.parent = null;
         Destroy(gameObject);
     }
 

@@ -102,8 +102,8 @@ public class GameTests
     public void TheFloorFallsUnderAHeroWhoLingersAndUnderPieces()
     {
         Load("Level", startTurns: 0, floorGrace: 0);
-        // Two pawns that block each other, on cells that fall on turns 3 and 4; the hero's falls on 5.
-        Lay((false, Pawn, 1, 1), (true, Pawn, 1, 2));
+        // White's pawn falls on turn 2, when it could take the pawn that black brought to (1,2).
+        Lay((false, Pawn, 0, 1), (true, Pawn, 0, 2), (true, Pawn, 1, 3));
         var level = Find<LevelManager>();
         for (int i = 0; i < 8 && !Said("FallingDeath"); i++) Key("ws"[i % 2], 2.5f);
         Assert.True(Said("♪ FallingDeath"));
